@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class DeleteTextIfAndroid : MonoBehaviour
+{
+    void Start()
+    {
+        // Start runs once, so re-enabling the object later leaves it shown.
+        this.gameObject.SetActive(false);
+    }
+}
