@@ -15,9 +15,8 @@ public class ExplicationsManager : MonoBehaviour {
 	void Start () {
 		instance = this;
 		explicationDisplay.SetActive(false);
-		// The index must be below Length-1, so the last entry is never shown. Null entries mean no
-		// hint.
-		if(GameManager.instance.levelID < explications.Length - 1 && explications[GameManager.instance.levelID] != null){
+		// Null entries mean no hint.
+		if(GameManager.instance.levelID < explications.Length && explications[GameManager.instance.levelID] != null){
 
 
 			explication = Instantiate(explications[GameManager.instance.levelID]);

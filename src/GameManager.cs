@@ -902,8 +902,7 @@ public class GameManager : MonoBehaviour
         if (star == 4)
         {
             yield return new WaitForSeconds(1.667f);
-            // This always plays on score3D, even when the demo branch above animated score3DDemo.
-            score3D.GetComponent<Animation>().Play("4EtoilesStop");
+            (SaveManager.instance.saveState.unlocked ? score3D : score3DDemo).GetComponent<Animation>().Play("4EtoilesStop");
         }
     }
 
@@ -943,9 +942,8 @@ public class GameManager : MonoBehaviour
         }
         else
         {
-            // Here levelID is already the next level, and this test is not the same as the menu
-            // test in Update.
-            if (((levelID + 1) % 8 == 0 && SaveManager.instance.saveState.maxLevel - 1 <= levelID + 1))
+            // Here levelID is already the next level: the same test as the menu test in Update.
+            if (((levelID - 1) % 8 == 0 && SaveManager.instance.saveState.maxLevel - 1 <= levelID - 1))
             {
                 menuButton.SetActive(false);
                 nextMenuButton.SetActive(true);

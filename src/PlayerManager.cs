@@ -566,13 +566,12 @@ public class PlayerManager : MonoBehaviour
             }
 
             // Keeps the rotation in degrees so that invert() can tell vertical from horizontal.
-            // The -90 step maps through 360 - rotation, so -90 becomes 450 and then 90, and 0
-            // becomes 270 via 360 - (-90) - 360 only on the next step. The value can reach 360,
-            // and invert still treats it as horizontal.
+            // A step below 0 wraps to 270. The value can reach 360, and invert still treats it as
+            // horizontal.
             rotation += (int)Mathf.Sign(dir)*90;
             if (rotation < 0)
             {
-                rotation = 360 - rotation;
+                rotation = 360 + rotation;
             }
             if (rotation > 360)
             {
@@ -887,7 +886,7 @@ public class PlayerManager : MonoBehaviour
                 {
                     indicator.transform.position = new Vector3(transform.position.x, transform.position.y - 0.5f, transform.position.z);
                 }
-                playerIndicator.GetComponentInChildren<Animation>().Play("SelectionTetra");
+                indicator.GetComponentInChildren<Animation>().Play("SelectionTetra");
             }
             else
             {
