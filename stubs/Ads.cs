@@ -1,0 +1,24 @@
+// Stands in for the Google Mobile Ads plugin (GoogleMobileAds.Api): a banner request is printed.
+namespace GoogleMobileAds.Api
+{
+    public enum AdPosition { Top, Bottom, TopLeft, TopRight, BottomLeft, BottomRight, Center }
+
+    public class AdSize
+    {
+        public static readonly AdSize SmartBanner = new AdSize();
+    }
+
+    public class AdRequest
+    {
+        public class Builder
+        {
+            public AdRequest Build() { return new AdRequest(); }
+        }
+    }
+
+    public class BannerView
+    {
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position) { }
+        public void LoadAd(AdRequest request) { System.Console.WriteLine("Ad banner requested"); }
+    }
+}
