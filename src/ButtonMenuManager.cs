@@ -54,7 +54,7 @@ public class ButtonMenuManager : MonoBehaviour {
 			
 			cadenas.SetActive(true);
 			GetComponent<Button>().interactable = false;
-			if(tmpID == SaveManager.instance.saveState.maxLevel){
+			if(tmpID == SaveManager.instance.saveState.maxLevel + 1){
 				cadenas.GetComponent<Button>().interactable = true;
 			}else{
 				cadenas.GetComponent<Button>().interactable = false;
