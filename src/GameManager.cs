@@ -992,6 +992,7 @@ public class GameManager : MonoBehaviour
 
     public void levelSelection()
     {
+        SaveManager.instance.saveState.fromLevel = levelID;
         SceneLoader.instance.loadScene("Menu");
     }
 
