@@ -134,14 +134,7 @@ public static class MainScene
         for (int n = 1; n < hints.Length; n++)
             explications.explications[n] = Hint(n);
 
-        TrophiesAchievementsManager trophies = new GameObject("TrophiesAchievementsManager").AddComponent<TrophiesAchievementsManager>();
-        trophies.trophiesAchievementsUI = Ui.Panel(canvas, "TrophyPopup");
-        trophies.trophiesAchievementsText = Ui.Text(trophies.trophiesAchievementsUI.transform, "TrophyPopupText");
-        trophies.trophiesAchievementsImage = Ui.Image(trophies.trophiesAchievementsUI.transform, "TrophyPopupImage");
-        trophies.trophiesAchievementsUI.SetActive(false);
-        trophies.trophiesAchievementsSprites = Ui.Sprites("Trophy", 28);
-        trophies.trophiesAchievementsAvailableMobile = new bool[28];
-        Array.Fill(trophies.trophiesAchievementsAvailableMobile, true);
+        Ui.Trophies(canvas);
 
         GameObject trail = Host.Prefab("PlayerTrail");
         Host.Child(trail, "Trail");

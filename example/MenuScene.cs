@@ -193,13 +193,7 @@ public static class MenuScene
         button(store, "OtherGamesButton", 78, menu.marketLinkDev);
         button(store, "StoreBackButton", -1, () => menu.setUI(main.gameObject));
 
-        TrophiesAchievementsManager trophies = new GameObject("TrophiesAchievementsManager").AddComponent<TrophiesAchievementsManager>();
-        trophies.trophiesAchievementsUI = Ui.Panel(canvas, "TrophyPopup");
-        trophies.trophiesAchievementsText = Ui.Text(trophies.trophiesAchievementsUI.transform, "TrophyPopupText");
-        trophies.trophiesAchievementsImage = Ui.Image(trophies.trophiesAchievementsUI.transform, "TrophyPopupImage");
-        trophies.trophiesAchievementsUI.SetActive(false);
-        trophies.trophiesAchievementsSprites = Ui.Sprites("Trophy", 28);
-        trophies.trophiesAchievementsAvailableMobile = trophiesAvailable();
+        Ui.Trophies(canvas);
 
         // Decorations: a blinking sprite that changes when clicked and a star that spins when clicked
         GameObject deco = new GameObject("Deco");
@@ -211,16 +205,6 @@ public static class MenuScene
         star.transform.position = new Vector3(4, 3, 0);
         star.AddComponent<BoxCollider2D>();
         star.AddComponent<StarClickSpinner>();
-    }
-
-    // Trophies 3 to 7 close worlds 4 to 8, which these three worlds never reach (maxLevel 33 to 65), and
-    // 27 needs every other one: the mobile game does not offer them.
-    public static bool[] trophiesAvailable()
-    {
-        bool[] available = new bool[28];
-        for (int i = 0; i < available.Length; i++)
-            available[i] = (i < 3 || i > 7) && i != 27;
-        return available;
     }
 
     static Text label(Transform parent, string name, int index)

@@ -113,4 +113,20 @@ public static class Ui
         loader.loadingAnimationImages = Sprites("Loading", 8);
         return loader;
     }
+
+    // The trophy popup and the 28 trophies' sprites. Trophies 3 to 7 close worlds 4 to 8, which these
+    // three worlds never reach (maxLevel 33 to 65), and 27 needs every other one: the mobile game does
+    // not offer them.
+    public static void Trophies(Transform canvas)
+    {
+        TrophiesAchievementsManager trophies = new GameObject("TrophiesAchievementsManager").AddComponent<TrophiesAchievementsManager>();
+        trophies.trophiesAchievementsUI = Panel(canvas, "TrophyPopup");
+        trophies.trophiesAchievementsText = Text(trophies.trophiesAchievementsUI.transform, "TrophyPopupText");
+        trophies.trophiesAchievementsImage = Image(trophies.trophiesAchievementsUI.transform, "TrophyPopupImage");
+        trophies.trophiesAchievementsUI.SetActive(false);
+        trophies.trophiesAchievementsSprites = Sprites("Trophy", 28);
+        trophies.trophiesAchievementsAvailableMobile = new bool[28];
+        for (int i = 0; i < 28; i++)
+            trophies.trophiesAchievementsAvailableMobile[i] = (i < 3 || i > 7) && i != 27;
+    }
 }

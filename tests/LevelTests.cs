@@ -243,7 +243,7 @@ public class LevelTests
         Assert.True(SaveManager.instance.saveState.stats[9] > 0);
         Host.PressButton("Menu");
         Host.Wait(1);
-        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Assert.True(Game.Find("LevelSelectionPanel").activeSelf);
     }
 
     [Fact]
