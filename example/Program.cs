@@ -127,7 +127,7 @@ public static class Program
     }
 
     // One finger from the middle of the screen: Began, Moved over 5 frames, Ended.
-    static void Swipe(Vector2 delta)
+    public static void Swipe(Vector2 delta)
     {
         Vector2 start = new Vector2(Screen.width / 2, Screen.height / 2);
         Host.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Began, position = start });

@@ -59,18 +59,6 @@ public class LevelTests
         Host.Step();
     }
 
-    static void Swipe(Vector2 delta)
-    {
-        Vector2 start = new Vector2(640, 360);
-        Host.SetTouches(new Touch { phase = TouchPhase.Began, position = start });
-        Host.Step();
-        for (int i = 1; i <= 5; i++)
-        {
-            Host.SetTouches(new Touch { phase = TouchPhase.Moved, position = start + delta * i / 5 });
-            Host.Step();
-        }
-    }
-
     static SaveState Saved()
     {
         return PlayerPrefs.GetString("save").deserialize<SaveState>();
@@ -271,17 +259,17 @@ public class LevelTests
         Assert.True(Shown("DirectionButtons") && !Shown("Joystick"));
         Game.Click("Right");
         Host.Wait(1);
-        Swipe(new Vector2(100, 0));
+        Program.Swipe(new Vector2(100, 0));
         Host.Wait(1);
-        Swipe(new Vector2(0, 100));
+        Program.Swipe(new Vector2(0, 100));
         Host.Wait(1);
         Assert.Equal(new Vector2(4, 3), new Vector2(P(0).x, P(0).y));
 
         Level(9);
         Play("HT");
-        Swipe(new Vector2(100, 0));
+        Program.Swipe(new Vector2(100, 0));
         Host.Wait(1);
-        Swipe(new Vector2(0, 100));
+        Program.Swipe(new Vector2(0, 100));
         Host.Wait(1);
         Assert.Equal(270, Mathf.Round(P(0).tetramino.transform.eulerAngles.z));
         Assert.Equal(-1, P(0).tetramino.transform.localScale.y);
