@@ -372,18 +372,41 @@ public static class MainScene
         return character;
     }
 
-    // The level as one character a cell (characters over the grid), then a line per character.
+    // The level as one character a cell, then a line per character: walls, ice and lava, placed
+    // blocks and fallen characters over them, then the items, then the characters.
     public static string Show()
     {
         LevelGenerator level = LevelGenerator.instance;
+        GameObject[] roots = SceneManager.GetActiveScene().GetRootGameObjects();
         char[,] cells = new char[level.length, level.height];
         for (int y = 0; y < level.height; y++)
             for (int x = 0; x < level.length; x++)
-            {
-                int v = level.getValue(x, y);
-                cells[x, y] = v == 50 ? '#' : v == 51 ? '=' : v == 52 ? '^' : v == 99 ? 'x' : v == 100 ? '@' : '.';
-            }
-        foreach (GameObject go in SceneManager.GetActiveScene().GetRootGameObjects())
+                cells[x, y] = '.';
+        foreach (GameObject go in roots)
+        {
+            char tile = go.name switch { "Wall(Clone)" => '#', "Ice(Clone)" => '=', "Lava(Clone)" => '^', _ => ' ' };
+            if (tile != ' ')
+                cells[(int)go.transform.position.x, (int)-go.transform.position.y] = tile;
+        }
+        foreach (GameObject go in GameManager.instance.players)
+        {
+            PlayerManager p = go == null ? null : go.GetComponent<PlayerManager>();
+            if (p == null)
+                continue;
+            TetranimoManager block = p.tetramino == null ? null : p.tetramino.GetComponentInChildren<TetranimoManager>(true);
+            // A fallen or burned character is a block 'x' in its cell.
+            if (p.isDead)
+                cells[p.x, p.y] = 'x';
+            // A placed block: its cubes' cells in the level, found as TetranimoManager.setInLevel finds them.
+            else if (block != null && block.isPlaced)
+                foreach (Transform cube in block.cubes)
+                {
+                    int x = (int)(cube.position.x - 0.45f), y = (int)-(cube.position.y + 0.45f);
+                    if (x >= 0 && y >= 0 && x < level.length && y < level.height)
+                        cells[x, y] = '@';
+                }
+        }
+        foreach (GameObject go in roots)
         {
             char tile = go.tag switch { "Star" => '*', "Trophy" => '$', "Bomb" => 'o', "GravityInverse" => 'g', "GravityInverseALL" => 'G', "Trees" => 't', "Exit" => 'E', _ => ' ' };
             if (tile != ' ' && go.activeInHierarchy && go.GetComponent<Collider2D>().enabled)

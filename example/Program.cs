@@ -130,14 +130,14 @@ public static class Program
     public static void Swipe(Vector2 delta)
     {
         Vector2 start = new Vector2(Screen.width / 2, Screen.height / 2);
-        Host.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Began, position = start });
+        Host.SetTouches(new Touch { phase = TouchPhase.Began, position = start });
         Host.Step();
         for (int i = 1; i <= 5; i++)
         {
-            Host.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Moved, position = start + delta * i / 5, deltaPosition = delta / 5 });
+            Host.SetTouches(new Touch { phase = TouchPhase.Moved, position = start + delta * i / 5 });
             Host.Step();
         }
-        Host.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Ended, position = start + delta });
+        Host.SetTouches(new Touch { phase = TouchPhase.Ended, position = start + delta });
         Host.Step();
         Host.SetTouches();
         Host.Step();

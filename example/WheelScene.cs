@@ -14,7 +14,6 @@ public static class WheelScene
         camera.transform.position = new Vector3(0, 0, -5);
 
         wheel = new GameObject("Wheel", typeof(Rigidbody)).GetComponent<Rigidbody>();
-        wheel.useGravity = false;
         ExampleWheelController controller = wheel.gameObject.AddComponent<ExampleWheelController>();
         controller.acceleration = 10f;
 

@@ -192,10 +192,7 @@ public class LevelGenerator : MonoBehaviour
 
     public void changeValue(int x, int y, int delta)
     {
-        if (inside(x, y))
-        {
-            grid[x, y] += delta;
-        }
+        grid[x, y] += delta;
     }
 
     public void setValue(int x, int y, int value)
@@ -204,11 +201,6 @@ public class LevelGenerator : MonoBehaviour
         {
             grid[x, y] = value;
         }
-    }
-
-    public int getValue(int x, int y)
-    {
-        return grid[x, y];
     }
 
     /// <summary>

@@ -1,7 +1,7 @@
 // Stands in for the Google Mobile Ads plugin (GoogleMobileAds.Api): a banner request is printed.
 namespace GoogleMobileAds.Api
 {
-    public enum AdPosition { Top, Bottom, TopLeft, TopRight, BottomLeft, BottomRight, Center }
+    public enum AdPosition { Bottom }
 
     public class AdSize
     {

@@ -68,7 +68,6 @@ namespace UnityEngine
 
         public void Call(string methodName, params object[] args) { Print("Call", methodName, args); }
         public T Call<T>(string methodName, params object[] args) { Print("Call", methodName, args); return Result<T>(methodName); }
-        public void CallStatic(string methodName, params object[] args) { Print("CallStatic", methodName, args); }
         public T CallStatic<T>(string methodName, params object[] args) { Print("CallStatic", methodName, args); return Result<T>(methodName); }
         public T GetStatic<T>(string fieldName) { Print("GetStatic", fieldName, new object[0]); return Result<T>(fieldName); }
         public override string ToString() { return label; }

@@ -111,19 +111,17 @@ namespace UnityEngine
 
     public struct Ray
     {
-        public Vector3 origin, direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+        public Vector3 origin;
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; }
     }
 
     public struct RaycastHit
     {
-        public Vector3 point;
         public Transform transform { get; internal set; }
     }
 
     public static class Physics
     {
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity); }
         // Hits the nearest (lowest z) collider holding the ray's x,y.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
@@ -132,8 +130,7 @@ namespace UnityEngine
             foreach (Collider2D c in Physics2D.At(ray.origin))
                 if (best == null || c.transform.position.z < best.transform.position.z) best = c;
             if (best == null) return false;
-            Vector3 p = best.transform.position;
-            hitInfo = new RaycastHit { transform = best.transform, point = new Vector3(ray.origin.x, ray.origin.y, p.z) };
+            hitInfo = new RaycastHit { transform = best.transform };
             return true;
         }
     }

@@ -24,28 +24,24 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Shader shader;
         public Color color = Color.white;
         public Vector2 mainTextureOffset;
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        public Material(Shader shader) { this.shader = shader; }
+        public Material(Shader shader) { }
         public Material(Material source)
         {
-            shader = source.shader; color = source.color; mainTextureOffset = source.mainTextureOffset;
+            color = source.color; mainTextureOffset = source.mainTextureOffset;
             floats = new Dictionary<string, float>(source.floats);
             name = source.name;
         }
-        public void SetFloat(string name, float value) { floats[name] = value; }
         public void SetFloat(int nameID, float value) { floats[Shader.NameOf(nameID)] = value; }
         public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0f; }
-        public float GetFloat(int nameID) { return GetFloat(Shader.NameOf(nameID)); }
     }
 
     public class Renderer : Component
     {
         Material shared;
         bool instanced;
-        public bool enabled = true;
         public int sortingOrder;
         // Reading material gives this renderer its own copy of the shared material, once.
         public Material material
@@ -62,7 +58,7 @@ namespace UnityEngine
             }
             set { shared = value; instanced = true; }
         }
-        public Material sharedMaterial { get { return shared; } set { shared = value; instanced = false; } }
+        public Material sharedMaterial { set { shared = value; instanced = false; } }
     }
 
     public class MeshRenderer : Renderer { }
@@ -84,7 +80,7 @@ namespace UnityEngine
         public string text { get; }
     }
 
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGB24 = 3 }
 
     public class Texture2D : Texture
     {
@@ -153,7 +149,6 @@ namespace UnityEngine
         // Screen x,y is world x,y.
         public Ray ScreenPointToRay(Vector3 position) { return new Ray(new Vector3(position.x, position.y, transform.position.z), Vector3.forward); }
         public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
-        public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
     }
 
     public class Animation : Behaviour
@@ -163,7 +158,6 @@ namespace UnityEngine
         double started;
         // A clip plays for AnimationClip length (1 s) of simulated time.
         public bool isPlaying { get { return playing != null && Engine.time - started < 1.0; } }
-        public bool IsPlaying(string name) { return isPlaying && playing == name; }
         public bool Play() { return clip != null && Play(clip.name); }
         public bool Play(string animation) { playing = animation; started = Engine.time; return true; }
         public void Stop() { playing = null; }
@@ -173,14 +167,12 @@ namespace UnityEngine
     {
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { return bools.TryGetValue(name, out bool b) && b; }
     }
 
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1f;
-        public bool loop;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
@@ -195,14 +187,13 @@ namespace UnityEngine
         public void Stop() { isPlaying = false; }
     }
 
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    public enum ForceMode { Force = 0, Acceleration = 5 }
 
     // Mass and inertia 1: Force/Acceleration change angularVelocity by torque * dt, the others by torque.
     public class Rigidbody : Component
     {
         public Vector3 angularVelocity;
         public float maxAngularVelocity = 7f;
-        public bool useGravity = true;
 
         public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
         {

@@ -13,7 +13,6 @@ namespace UnityEngine.SceneManagement
     {
         internal int handle;
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
         public bool isLoaded { get { return handle != 0 && handle == SceneManager.active.handle; } }
         public bool IsValid() { return handle != 0; }
         public GameObject[] GetRootGameObjects()
@@ -46,7 +45,6 @@ namespace UnityEngine.SceneManagement
         // As in Unity, the load happens at the start of the next frame.
         public static void LoadScene(int sceneBuildIndex) { pending = Check(sceneBuildIndex); }
         public static void LoadScene(string sceneName) { pending = Index(sceneName); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { op = new AsyncOperation { scene = Check(sceneBuildIndex) }; return op; }
         public static AsyncOperation LoadSceneAsync(string sceneName) { op = new AsyncOperation { scene = Index(sceneName) }; return op; }
 
         static int Check(int index)
@@ -77,7 +75,7 @@ namespace UnityEngine.SceneManagement
             bool first = !active.IsValid();
             foreach (GameObject go in Engine.objects.ToArray())
                 if (!go.destroyed && !go.asset && !go.keep && go.transform.par == null) Engine.DestroyNow(go);
-            active = new Scene { handle = ++loads, name = scenes[index].name, buildIndex = index };
+            active = new Scene { handle = ++loads, name = scenes[index].name };
             Engine.deferring = true;
             try { scenes[index].build(); }
             finally { Engine.deferring = false; }
@@ -102,8 +100,8 @@ namespace UnityEngine
         public bool isDone { get; internal set; }
     }
 
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor, WebGLPlayer }
-    public enum SystemLanguage { English, French, German, Spanish, Italian, Unknown }
+    public enum RuntimePlatform { OSXPlayer, IPhonePlayer, Android }
+    public enum SystemLanguage { English, French }
 
     public static class Application
     {
@@ -170,14 +168,11 @@ namespace UnityEngine
         static T Get<T>(string key, T defaultValue) { return Values().TryGetValue(key, out object v) && v is T t ? t : defaultValue; }
 
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
         public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
         public static bool HasKey(string key) { return Values().ContainsKey(key); }
         public static void DeleteKey(string key) { Values().Remove(key); Save(); }
-        public static void DeleteAll() { Values().Clear(); Save(); }
 
         public static void Save()
         {

@@ -21,7 +21,6 @@ namespace UnityEngine.Events
     {
         List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke() { foreach (UnityAction a in calls.ToArray()) a(); }
         internal override UnityEventBase Copy(Dictionary<object, object> map)
         {
@@ -55,17 +54,12 @@ namespace UnityEngine.EventSystems
         void OnEnable() { current = this; }
         void OnDisable() { if (current == this) current = null; }
         public bool IsPointerOverGameObject() { return false; }
-        public bool IsPointerOverGameObject(int pointerId) { return false; }
     }
 
-    public class PointerEventData
-    {
-        public Vector2 position;
-        public PointerEventData(EventSystem eventSystem) { }
-    }
-    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IDragHandler { void OnDrag(PointerEventData eventData); }
+    public class PointerEventData { }
+    public interface IPointerDownHandler { }
+    public interface IPointerUpHandler { }
+    public interface IDragHandler { }
 }
 
 namespace UnityEngine.UI
@@ -107,9 +101,8 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public Sprite sprite;
         Sprite overrideSpriteField;
-        public Sprite overrideSprite { get { return overrideSpriteField != null ? overrideSpriteField : sprite; } set { overrideSpriteField = value; } }
+        public Sprite overrideSprite { set { overrideSpriteField = value; } }
         float fill = 1f;
         public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
     }
