@@ -7,7 +7,7 @@ using UnityEngine.UI;
 // list, 5 buy a level, 6 shop, 7 name, 8 store), the managers the menu calls and a few decorations.
 public static class MenuScene
 {
-    public static readonly Color[] worldColors = { new Color(0.2f, 0.6f, 1f), new Color(0.3f, 0.8f, 0.3f), new Color(1f, 0.5f, 0.2f) };
+    public static readonly Color[] worldColors = { new Color(0.2f, 0.6f, 1f), new Color(0.3f, 0.8f, 0.3f) };
 
     public static void Build()
     {
@@ -28,7 +28,7 @@ public static class MenuScene
 
         GameObject bgParticle = new GameObject("BGParticle");
         MenuManager menu = new GameObject("MenuManager").AddComponent<MenuManager>();
-        menu.WorldNb = 3;
+        menu.WorldNb = 2;
         menu.levelByWorld = 8;
         menu.LevelNb = 16;
         menu.BGParticle = bgParticle.AddComponent<ParticleSystem>();
@@ -89,8 +89,8 @@ public static class MenuScene
         }
         Button next = button(select, "NextWorldButton", -1, () => menu.ChangeWorld(1));
         NextWorldButtonMenuManager nextWorld = next.gameObject.AddComponent<NextWorldButtonMenuManager>();
-        nextWorld.starUnlock = new[] { 12, 24, 0 };
-        nextWorld.trophyUnlock = new[] { 0, 2, 0 };
+        nextWorld.starUnlock = new[] { 12, 24 };
+        nextWorld.trophyUnlock = new[] { 0, 2 };
         nextWorld.cadenas = Ui.Image(next.transform, "NextWorldLock").gameObject;
         nextWorld.star = Ui.Image(next.transform, "NextWorldStar").gameObject;
         nextWorld.trophy = Ui.Image(next.transform, "NextWorldCup").gameObject;

@@ -547,6 +547,11 @@ public class GameManager : MonoBehaviour
 
     public void nextPlayerById(int id)
     {
+        // As when a character is tapped, the current character's unplaced piece is dropped first.
+        if (player.isTetraminos && !isBombUI)
+        {
+            cancelTetra();
+        }
         SaveManager.instance.saveState.stats[3]++;
         nextPlayerOrBomb(1, false, id);
     }

@@ -860,6 +860,7 @@ public class PlayerManager : MonoBehaviour
         StartCoroutine(ItetraminoIncreaseOrReduce(tetramino, false));
         isTetraminos = false;
         tetramino.GetComponentInChildren<TetranimoManager>().removeInLevel();
+        LevelGenerator.instance.changeValue(x, y, 1);
         Destroy(tetramino);
     }
 
@@ -1171,11 +1172,11 @@ public class PlayerManager : MonoBehaviour
     {
         if (isTetraminos == false && isWokenUp && !GameManager.instance.isBombUI)
         {
-            // Switching characters abandons the current character's unplaced piece first, so its
-            // grid cell is restored.
+            // Switching characters abandons the current character's unplaced piece first, as Cancel
+            // does: its controls are turned back and its grid cell is restored.
             if (GameManager.instance.currentPlayer.GetComponent<PlayerManager>().isTetraminos)
             {
-                GameManager.instance.currentPlayer.GetComponent<PlayerManager>().cancelTetramino();
+                GameManager.instance.cancelTetra();
             }
             GameManager.instance.setPlayer(playerID, true);
         }
