@@ -12,7 +12,7 @@ public static class Program
 {
     public static void Main()
     {
-        Setup(Path.GetFullPath(Environment.GetEnvironmentVariable("GAME_DATA") ?? "savedata"), Environment.GetEnvironmentVariable("GAME_SERVER"));
+        Setup(Path.GetFullPath(Environment.GetEnvironmentVariable("GAME_DATA") ?? "savedata"), Environment.GetEnvironmentVariable("GAME_OFFLINE") != null);
         SceneManager.LoadScene(0);
         Host.Step();
 
@@ -33,13 +33,14 @@ public static class Program
     }
 
     // The settings and scenes of a start: the PlayerPrefs file and persistentDataPath in dataFolder,
-    // the leaderboard/promo host sent to server, or to the stand-in started here.
-    public static void Setup(string dataFolder, string server = null)
+    // the leaderboard/promo host sent to the stand-in started here, or, offline, left unreachable.
+    public static void Setup(string dataFolder, bool offline = false)
     {
         Directory.CreateDirectory(dataFolder);
         Host.prefsPath = Path.Combine(dataFolder, "playerprefs.xml");
         Host.dataPath = dataFolder;
-        Host.hostMap["dreamlo.com"] = server ?? "127.0.0.1:" + ScoreServer.Start();
+        if (!offline)
+            Host.hostMap["dreamlo.com"] = "127.0.0.1:" + ScoreServer.Start();
 
         Host.RegisterScene("Logo", 0, LogoScene.Build);
         Host.RegisterScene("Intro", 1, IntroScene.Build);

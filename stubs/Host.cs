@@ -30,6 +30,7 @@ namespace UnityEngine
             SceneManager.Clear();
             Input.Clear();
             PlayerPrefs.loadedFrom = null;
+            hostMap.Clear();
             quit = false;
         }
 
