@@ -94,7 +94,7 @@ public static class MenuScene
         nextWorld.cadenas = Ui.Image(next.transform, "NextWorldLock").gameObject;
         nextWorld.star = Ui.Image(next.transform, "NextWorldStar").gameObject;
         nextWorld.trophy = Ui.Image(next.transform, "NextWorldCup").gameObject;
-        nextWorld.StarText = Ui.Text(next.transform, "NextWorldText");
+        nextWorld.StarText = Ui.Text(nextWorld.cadenas.transform, "NextWorldText");
         menu.nextWorldButton = next;
         SY_UI_Multiplatform_Design_Switcher keyIcon = Ui.Image(next.transform, "SwitchKeyIcon").gameObject.AddComponent<SY_UI_Multiplatform_Design_Switcher>();
         keyIcon.keyboardText = Ui.Text(next.transform, "SwitchKeyText", "Tab").gameObject;
@@ -127,6 +127,7 @@ public static class MenuScene
         label(menu.controleToggle1.transform, "JoystickText", 30);
         menu.controleToggle2 = Ui.Toggle(options, "ButtonsToggle", menu.controleToggleChange2);
         label(menu.controleToggle2.transform, "ButtonsText", 31);
+        menu.controleToggle1.group = menu.controleToggle2.group = options.gameObject.AddComponent<ToggleGroup>();
         button(options, "DeleteProgressionButton", 6, menu.reset);
         button(options, "ChangeNameButton", 74, menu.displayEnterNameUI);
         Transform keys = Ui.Object(options, "KeyboardHelp").transform;

@@ -1,5 +1,5 @@
 // Stands in for Unity's UI: UnityEngine.Events (UnityEvent), UnityEngine.UI (Graphic, Image, Text,
-// Outline, CanvasRenderer, Selectable, Button, Toggle, Slider, InputField) and
+// Outline, CanvasRenderer, Selectable, Button, Toggle, ToggleGroup, Slider, InputField) and
 // UnityEngine.EventSystems (EventSystem.current, pointer handler interfaces).
 using System;
 using System.Collections;
@@ -135,8 +135,31 @@ namespace UnityEngine.UI
     {
         public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
+        ToggleGroup inGroup;
+        public ToggleGroup group { get { return inGroup; } set { inGroup = value; value.toggles.Add(this); } }
         bool on = true;
-        public bool isOn { get { return on; } set { if (on == value) return; on = value; onValueChanged.Invoke(value); } }
+        public bool isOn
+        {
+            get { return on; }
+            set
+            {
+                if (on == value) return;
+                // In a group that can't be switched off, the one toggle on stays on.
+                if (!value && inGroup != null && !inGroup.allowSwitchOff && !inGroup.toggles.Exists(t => t != this && t.on)) return;
+                on = value;
+                // Turning on turns the others of its group off, their handlers first.
+                if (value && inGroup != null)
+                    foreach (Toggle other in inGroup.toggles)
+                        if (other != this) other.isOn = false;
+                onValueChanged.Invoke(value);
+            }
+        }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        public bool allowSwitchOff;
+        internal readonly System.Collections.Generic.List<Toggle> toggles = new System.Collections.Generic.List<Toggle>();
     }
 
     public class Slider : Selectable
