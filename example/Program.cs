@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
@@ -175,7 +176,8 @@ public static class Program
     }
 
     // The scene, its open panels (active children of the canvas), every shown text, the controls
-    // that can be used, and the level or the wheel.
+    // that can be used, the level or the wheel, then the shown images, playing animations, the
+    // camera and the playing sounds.
     static void Show()
     {
         Scene scene = SceneManager.GetActiveScene();
@@ -195,6 +197,39 @@ public static class Program
             Console.Write(MainScene.Show());
         if (scene.name == "Wheel")
             Console.WriteLine(WheelScene.Show());
+
+        List<string> images = new List<string>(), animations = new List<string>(), sounds = new List<string>();
+        List<GameObject> roots = new List<GameObject>(scene.GetRootGameObjects());
+        if (MusicManager.instance != null)
+            roots.Add(MusicManager.instance.gameObject); // kept from scene to scene
+        foreach (GameObject root in roots)
+        {
+            foreach (Image image in root.GetComponentsInChildren<Image>())
+                if (image.enabled)
+                    images.Add(image.name + (image.color.r < 1 || image.color.g < 1 || image.color.b < 1 ? " #" + Hex(image.color.r) + Hex(image.color.g) + Hex(image.color.b) : ""));
+            foreach (Animation animation in root.GetComponentsInChildren<Animation>())
+                if (animation.isPlaying)
+                    animations.Add(animation.name + " " + animation.playing);
+            foreach (AudioSource source in root.GetComponentsInChildren<AudioSource>())
+                if (source.isPlaying && source.clip != null)
+                    sounds.Add(source.clip.name + " " + source.volume.ToString("0.##", CultureInfo.InvariantCulture));
+        }
+        if (images.Count > 0)
+            Console.WriteLine("images: " + string.Join(", ", images));
+        if (animations.Count > 0)
+            Console.WriteLine("animations: " + string.Join(", ", animations));
+        if (Camera.main != null)
+        {
+            Vector3 p = Camera.main.transform.position;
+            Console.WriteLine("camera " + string.Join(",", new[] { p.x, p.y, p.z }.Select(v => v.ToString("0.##", CultureInfo.InvariantCulture))));
+        }
+        if (sounds.Count > 0)
+            Console.WriteLine("sound: " + string.Join(", ", sounds));
+    }
+
+    static string Hex(float v)
+    {
+        return ((int)Math.Round(v * 255)).ToString("X2");
     }
 
     static void Texts(Transform t, List<string> controls)

@@ -154,7 +154,7 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         public AnimationClip clip;
-        string playing;
+        public string playing { get; private set; }
         double started;
         // A clip plays for AnimationClip length (1 s) of simulated time.
         public bool isPlaying { get { return playing != null && Engine.time - started < 1.0; } }
