@@ -728,7 +728,7 @@ public class GameManager : MonoBehaviour
             SaveManager.instance.saveState.stats[13] += nbPlayerSave;
 
             // From here on, levelID refers to the next level. Update and setMenuUIbutton rely on
-            // this and subtract or add 1 to get back.
+            // this and subtract 1 to get back.
             levelID++;
             Instantiate(aspirationParticle, exitT.position, exitT.rotation);
             if (levelID > SaveManager.instance.saveState.maxLevel)
@@ -907,7 +907,14 @@ public class GameManager : MonoBehaviour
         if (star == 4)
         {
             yield return new WaitForSeconds(1.667f);
-            (SaveManager.instance.saveState.unlocked ? score3D : score3DDemo).GetComponent<Animation>().Play("4EtoilesStop");
+            if (!SaveManager.instance.saveState.unlocked)
+            {
+                score3DDemo.GetComponent<Animation>().Play("4EtoilesStop");
+            }
+            else
+            {
+                score3D.GetComponent<Animation>().Play("4EtoilesStop");
+            }
         }
     }
 
