@@ -24,7 +24,7 @@ public static class Program
                 continue;
             try
             {
-                Command(line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries));
+                Command(line.Trim());
             }
             catch (Exception e)
             {
@@ -50,8 +50,10 @@ public static class Program
         Host.RegisterScene("Wheel", 4, WheelScene.Build);
     }
 
-    static void Command(string[] c)
+    // One typed command.
+    public static void Command(string line)
     {
+        string[] c = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
         switch (c[0])
         {
             case "press":
@@ -129,7 +131,7 @@ public static class Program
     }
 
     // One finger from the middle of the screen: Began, Moved over 5 frames, Ended.
-    public static void Swipe(Vector2 delta)
+    static void Swipe(Vector2 delta)
     {
         Vector2 start = new Vector2(Screen.width / 2, Screen.height / 2);
         Host.SetTouches(new Touch { phase = TouchPhase.Began, position = start });

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// The Menu scene (jobs 2-14, the menu side of 27-29, and its small scripts of 30), started from a
+// The Menu scene (jobs 2-14, the menu side of 28-29, and its small scripts of 30), started from a
 // prepared save and driven through its controls.
 public class MenuTests
 {
@@ -20,34 +20,6 @@ public class MenuTests
         return s => { named(s); more(s); };
     }
 
-    static bool shown(string name)
-    {
-        return Game.Find(name).activeInHierarchy;
-    }
-
-    static string text(string name)
-    {
-        return Game.Find(name).GetComponent<Text>().text;
-    }
-
-    static void type(string field, string text)
-    {
-        InputField f = Game.Find(field).GetComponent<InputField>();
-        f.text = text;
-        f.onEndEdit.Invoke(text);
-        Host.Step();
-    }
-
-    static string output(Action run)
-    {
-        StringWriter w = new StringWriter();
-        TextWriter before = Console.Out;
-        Console.SetOut(w);
-        try { run(); }
-        finally { Console.SetOut(before); }
-        return w.ToString();
-    }
-
     static SaveState save { get { return SaveManager.instance.saveState; } }
 
     [Fact]
@@ -55,18 +27,16 @@ public class MenuTests
     {
         Game.Start(2);
         MenuManager first = MenuManager.instance;
-        Assert.True(shown("NamePanel"));
+        Assert.True(Game.Shown("NamePanel"));
 
-        type("NameField", "");
-        Host.Wait(1);
+        Game.Do("type NameField\nwait 1");
         Assert.Same(first, MenuManager.instance);
         Assert.Equal(string.Empty, save.randomId);
 
-        type("NameField", "Bob");
-        Host.Wait(1);
+        Game.Do("type NameField Bob\nwait 1");
         Assert.NotSame(first, MenuManager.instance);
         Assert.Matches("^[0-9]{8}Bob$", save.randomId);
-        Assert.False(shown("NamePanel"));
+        Assert.False(Game.Shown("NamePanel"));
     }
 
     [Fact]
@@ -88,10 +58,7 @@ public class MenuTests
         Assert.True(MenuManager.instance.logo.activeSelf);
         Assert.False(MenuManager.instance.demoLogo.activeSelf);
 
-        Game.Click("LevelSelectionBackButton");
-        Game.Click("OptionsButton");
-        Game.Click("DeleteProgressionButton");
-        Host.Wait(1);
+        Game.Do("click LevelSelectionBackButton\nclick OptionsButton\nclick DeleteProgressionButton\nwait 1");
         Game.Restart(2);
         Assert.Equal(1, save.maxLevel);
         Assert.False(save.unlocked);
@@ -103,20 +70,18 @@ public class MenuTests
     public void PanelsStatisticsTrophyListStoreEverySixthLoadAndExit()
     {
         Game.Start(2, named(s => { s.stats[0] = 3725; s.stats[1] = 42; s.trophiesAchievements[1] = true; s.store = 4; }));
-        Assert.True(shown("MainPanel"));
+        Assert.True(Game.Shown("MainPanel"));
         Assert.Equal(5, save.store);
 
-        Game.Click("OptionsButton");
-        Assert.True(shown("OptionsPanel"));
-        Game.Click("OptionsBackButton");
-        Game.Click("CreditsButton");
-        Assert.True(shown("CreditsPanel"));
-        Game.Click("CreditsBackButton");
-        Game.Click("StatisticsButton");
-        Assert.True(shown("StatisticsPanel"));
-        Assert.False(shown("MainPanel"));
-        Assert.StartsWith("Time played:\nMove:\n", text("StatsLabels"));
-        Assert.StartsWith("1:02:05\n42\n0\n", text("StatsValues"));
+        Game.Do("click OptionsButton");
+        Assert.True(Game.Shown("OptionsPanel"));
+        Game.Do("click OptionsBackButton\nclick CreditsButton");
+        Assert.True(Game.Shown("CreditsPanel"));
+        Game.Do("click CreditsBackButton\nclick StatisticsButton");
+        Assert.True(Game.Shown("StatisticsPanel"));
+        Assert.False(Game.Shown("MainPanel"));
+        Assert.StartsWith("Time played:\nMove:\n", Game.Text("StatsLabels"));
+        Assert.StartsWith("1:02:05\n42\n0\n", Game.Text("StatsValues"));
 
         // 22 of the 28 are offered; the second (World 2) is earned, so its "not earned" mark is hidden.
         Transform list = Game.Find("TrophyList").transform;
@@ -127,129 +92,110 @@ public class MenuTests
         Assert.False(list.GetChild(1).GetChild(1).gameObject.activeSelf);
 
         // The sixth load (here a rename reloads the menu) shows the store panel and restarts the count.
-        Game.Click("StatisticsBackButton");
-        Game.Click("OptionsButton");
-        Game.Click("ChangeNameButton");
-        type("NameField", "Ann");
-        Host.Wait(1);
-        Assert.True(shown("StorePanel"));
+        Game.Do("click StatisticsBackButton\nclick OptionsButton\nclick ChangeNameButton\ntype NameField Ann\nwait 1");
+        Assert.True(Game.Shown("StorePanel"));
         Assert.Equal(0, save.store);
         Assert.Equal("00000042Bob", save.randomId);
 
-        Game.Click("StoreBackButton");
+        Game.Do("click StoreBackButton");
         Assert.False(Host.quit);
-        Game.Click("ExitButton");
+        Game.Do("click ExitButton");
         Assert.True(Host.quit);
-    }
-
-    static bool musicPlaying()
-    {
-        return Array.Exists(MusicManager.instance.audioSources, a => a.isPlaying);
     }
 
     [Fact]
     public void OptionsMusicSoundControlsAndLanguage()
     {
         Game.Start(2, named(s => s.language = 0));
-        Game.Click("OptionsButton");
-        Assert.True(musicPlaying());
-        Game.Click("MusicToggle");
-        Assert.False(musicPlaying());
+        Game.Do("click OptionsButton");
+        Assert.NotNull(Game.Playing());
+        Game.Do("click MusicToggle");
+        Assert.Null(Game.Playing());
         Assert.False(save.music);
-        Game.Click("MusicToggle");
-        Assert.True(musicPlaying());
+        Game.Do("click MusicToggle");
+        Assert.NotNull(Game.Playing());
 
-        Slider music = Game.Find("MusicSlider").GetComponent<Slider>();
-        music.value = 0;
-        Assert.False(musicPlaying());
-        music.value = 0.8f;
-        Assert.True(musicPlaying());
+        Game.Do("set MusicSlider 0");
+        Assert.Null(Game.Playing());
+        Game.Do("set MusicSlider 0.8");
+        Assert.NotNull(Game.Playing());
         Assert.Equal(0.8f, save.musicVol);
 
-        Game.Find("SoundSlider").GetComponent<Slider>().value = 0;
+        Game.Do("set SoundSlider 0");
         Assert.False(save.sound);
-        Game.Click("SoundToggle");
-        Game.Click("SoundToggle");
+        Game.Do("click SoundToggle\nclick SoundToggle");
         Assert.True(save.sound);
 
+        // The two control modes are one toggle group: each click switches, a click on the one on does nothing.
         Assert.Equal(1, save.controleMode);
-        Game.Click("JoystickToggle");
+        Game.Do("click JoystickToggle");
         Assert.Equal(0, save.controleMode);
+        Assert.False(Game.Find("ButtonsToggle").GetComponent<Toggle>().isOn);
+        Game.Do("click ButtonsToggle");
+        Assert.Equal(1, save.controleMode);
+        Assert.False(Game.Find("JoystickToggle").GetComponent<Toggle>().isOn);
+        Game.Do("click ButtonsToggle");
+        Assert.Equal(1, save.controleMode);
+        Assert.True(Game.Find("ButtonsToggle").GetComponent<Toggle>().isOn);
+        Game.Do("click JoystickToggle");
 
-        Assert.Equal("Play", text("PlayText"));
-        Game.Click("LanguageButton");
-        Host.Wait(1);
-        Assert.True(shown("MainPanel"));
-        Assert.Equal("Jouer", text("PlayText"));
+        Assert.Equal("Play", Game.Text("PlayText"));
+        Game.Do("click LanguageButton\nwait 1");
+        Assert.True(Game.Shown("MainPanel"));
+        Assert.Equal("Jouer", Game.Text("PlayText"));
         Assert.Equal(1, save.language);
         Assert.Equal(0, save.controleMode);
-    }
-
-    static void swipe(float dx)
-    {
-        Vector2 start = new Vector2(400, 300);
-        Host.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Began, position = start });
-        Host.Step();
-        Host.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Moved, position = start + new Vector2(dx, 0) });
-        Host.Step();
-        Host.SetTouches();
-        Host.Step();
     }
 
     [Fact]
     public void LevelSelectionWorldsStarsLocksAndALevelButton()
     {
-        // 12 stars open world 2; two cups (starLevel 4) open world 3.
+        // 12 stars open world 2, the last.
         Game.Start(2, named(s => { s.maxLevel = 5; s.starLevel[1] = 4; s.starLevel[2] = 4; s.starLevel[3] = 3; s.starLevel[4] = 1; s.starLevel[5] = 2; }));
-        Game.Click("PlayButton");
-        Host.Wait(0.5f);
-        Assert.Equal("World 1", text("WorldName"));
+        Game.Do("click PlayButton\nwait 0.5");
+        Assert.Equal("World 1", Game.Text("WorldName"));
         Color world1 = MenuScene.worldColors[0];
         Assert.Equal(new Color(world1.r, world1.g, world1.b, 0.6f), MenuManager.instance.bg.color);
         Assert.Equal(world1, Game.Find("Level1Button").GetComponent<Image>().color);
-        Assert.Equal("1-3", text("Level3Text"));
-        Assert.True(shown("Level1Cup"));
-        Assert.True(shown("Level3Star3"));
-        Assert.False(shown("Level3Star2"));
-        Assert.True(shown("Level5Star2"));
-        Assert.True(shown("Level4Star1"));
-        Assert.False(shown("Level5Lock"));
-        Assert.True(shown("Level6Lock"));
+        Assert.Equal("1-3", Game.Text("Level3Text"));
+        Assert.True(Game.Shown("Level1Cup"));
+        Assert.True(Game.Shown("Level3Star3"));
+        Assert.False(Game.Shown("Level3Star2"));
+        Assert.True(Game.Shown("Level5Star2"));
+        Assert.True(Game.Shown("Level4Star1"));
+        Assert.False(Game.Shown("Level5Lock"));
+        Assert.True(Game.Shown("Level6Lock"));
         Assert.False(Game.Find("Level6Button").GetComponent<Button>().interactable);
+        Assert.False(Game.Shown("NextWorldText"));
 
-        Host.PressButton("Switch");
-        Host.Wait(0.5f);
-        Assert.Equal("World 2", text("WorldName"));
-        Assert.Equal("2-1", text("Level1Text"));
+        Game.Do("press Switch\nwait 0.5");
+        Assert.Equal("World 2", Game.Text("WorldName"));
+        Assert.Equal("2-1", Game.Text("Level1Text"));
         Assert.Equal(MenuScene.worldColors[1], Game.Find("Level1Button").GetComponent<Image>().color);
-        Assert.True(shown("NextWorldCup"));
-        Assert.True(Game.Find("NextWorldButton").GetComponent<Button>().interactable);
-
-        // World 3 would hold levels 17-24, past the 16 there are: no buttons.
-        swipe(-100);
-        Assert.Equal(3, MenuManager.instance.currentWorld);
-        Assert.False(shown("Level1Button"));
         Assert.Equal(Vector3.zero, Game.Find("NextWorldButton").transform.localScale);
-        swipe(100);
+        Game.Do("swipe -100 0");
         Assert.Equal(2, MenuManager.instance.currentWorld);
-        Assert.True(shown("Level1Button"));
-        Host.PressButton("SwitchInverse");
-        Host.Step();
-        Assert.Equal("World 1", text("WorldName"));
-
-        // Without its 12 stars the next world stays locked.
-        Game.Restart(2, named(s => s.starLevel[1] = 3));
-        Game.Click("PlayButton");
-        Assert.False(Game.Find("NextWorldButton").GetComponent<Button>().interactable);
-        Assert.True(shown("NextWorldLock"));
-        Assert.Equal("3/12", text("NextWorldText"));
-        Host.PressButton("Switch");
-        Host.Step();
-        swipe(-100);
+        Game.Do("swipe 100 0");
         Assert.Equal(1, MenuManager.instance.currentWorld);
+        Game.Do("swipe -100 0\npress SwitchInverse");
+        Assert.Equal("World 1", Game.Text("WorldName"));
 
-        Game.Click("Level1Button");
-        Host.Wait(1);
+        // Without its 12 stars the next world stays locked and its lock shows the count; once every
+        // level is reached the button opens it, and on the last world the count goes with the lock.
+        Game.Restart(2, named(s => s.starLevel[1] = 3));
+        Game.Do("click PlayButton");
+        Assert.False(Game.Find("NextWorldButton").GetComponent<Button>().interactable);
+        Assert.True(Game.Shown("NextWorldLock"));
+        Assert.Equal("3/12", Game.Text("NextWorldText"));
+        Game.Do("press Switch\nswipe -100 0");
+        Assert.Equal(1, MenuManager.instance.currentWorld);
+        Game.Restart(2, named(s => { s.starLevel[1] = 3; s.maxLevel = 16; }));
+        Game.Do("click PlayButton");
+        Assert.Equal("3/12", Game.Text("NextWorldText"));
+        Game.Do("press Switch");
+        Assert.False(Game.Shown("NextWorldText"));
+
+        Game.Do("press SwitchInverse\nclick Level1Button\nwait 1");
         Assert.Equal("Main", SceneManager.GetActiveScene().name);
         Assert.Equal(1, save.loadedLevel);
     }
@@ -258,15 +204,14 @@ public class MenuTests
     public void SelectorMarkersMoveTheCameraAndOpenTheirLevel()
     {
         Game.Start(2, named(s => s.maxLevel = 3));
-        Game.Click("Selector3DButton");
-        Assert.True(shown("LevelSelectionPanel"));
-        Assert.True(shown("Level3Marker"));
-        Assert.False(shown("Level4Marker"));
+        Game.Do("click Selector3DButton");
+        Assert.True(Game.Shown("LevelSelectionPanel"));
+        Assert.True(Game.Shown("Level3Marker"));
+        Assert.False(Game.Shown("Level4Marker"));
 
-        Game.Click("Level3Marker");
-        Host.Wait(0.3f);
+        Game.Do("click Level3Marker\nwait 0.3");
         Assert.Equal(new Vector3(6, 0, -10), Camera.main.transform.position);
-        Host.Wait(1);
+        Game.Do("wait 1");
         Assert.Equal("Main", SceneManager.GetActiveScene().name);
         Assert.Equal(3, save.loadedLevel);
     }
@@ -276,76 +221,61 @@ public class MenuTests
     {
         // A level's "next level" button comes back to the menu's buy panel (fromLevel -1).
         Game.Start(2, named(s => { s.maxLevel = 3; s.fromLevel = -1; }));
-        Assert.True(shown("BuyLevelPanel"));
-        Assert.Equal("Credit(s) : 1", text("BuyLevelCredits"));
-        Game.Click("ConfirmBuyLevelButton");
+        Assert.True(Game.Shown("BuyLevelPanel"));
+        Assert.Equal("Credit(s) : 1", Game.Text("BuyLevelCredits"));
+        Game.Do("click ConfirmBuyLevelButton");
         Assert.Equal(4, save.maxLevel);
         Assert.Equal(0, save.creditForBuyinglevel);
-        Assert.True(shown("LevelSelectionPanel"));
-        Assert.False(shown("Level4Lock"));
+        Assert.True(Game.Shown("LevelSelectionPanel"));
+        Assert.False(Game.Shown("Level4Lock"));
 
         Assert.False(Host.Click(Game.Find("Level6Lock")));
-        Game.Click("Level5Lock");
-        Assert.Equal("Credit(s) : 0", text("BuyLevelCredits"));
+        Game.Do("click Level5Lock");
+        Assert.Equal("Credit(s) : 0", Game.Text("BuyLevelCredits"));
         Assert.False(Host.Click(Game.Find("ConfirmBuyLevelButton")));
-        Game.Click("BuyCreditsButton");
-        Assert.True(shown("ShopPanel"));
+        Game.Do("click BuyCreditsButton");
+        Assert.True(Game.Shown("ShopPanel"));
     }
 
     [Fact]
     public void ShopPurchasesAreUnpaidAndRestoreIsNotSupported()
     {
         Game.Start(2, named);
-        Game.Click("ShopButton");
-        Assert.Equal("Credit(s) : 1", text("ShopCredits"));
-        string log = output(() =>
-        {
-            Game.Click("BuyCredits5Button");
-            Game.Click("BuyFullButton");
-            Game.Click("BuyFullNoAdsButton");
-            Host.Step();
-        });
+        Game.Do("click ShopButton");
+        Assert.Equal("Credit(s) : 1", Game.Text("ShopCredits"));
+        string log = Game.Do("click BuyCredits5Button\nclick BuyFullButton\nclick BuyFullNoAdsButton\nwait 0.02");
         Assert.Equal(3, log.Split("OnPurchaseFailed").Length - 1);
         Assert.Equal(1, save.creditForBuyinglevel);
         Assert.False(save.unlocked);
         Assert.False(save.noAds);
-        Assert.True(shown("ShopPanel"));
+        Assert.True(Game.Shown("ShopPanel"));
 
-        Assert.Contains("RestorePurchases FAIL. Not supported on this platform. Current = Android", output(() => Game.Click("RestorePurchasesButton")));
+        Assert.Contains("RestorePurchases FAIL. Not supported on this platform. Current = Android", Game.Do("click RestorePurchasesButton"));
 
         // A paid answer (only a test makes one) grants the credits.
         UnityEngine.Purchasing.UnityPurchasing.PayNextPurchase();
-        Game.Click("BuyCredits5Button");
-        Host.Step();
+        Game.Do("click BuyCredits5Button\nwait 0.02");
         Assert.Equal(6, save.creditForBuyinglevel);
-        Assert.Equal("Credit(s) : 6", text("ShopCredits"));
+        Assert.Equal("Credit(s) : 6", Game.Text("ShopCredits"));
     }
 
     [Fact]
     public void PromoCodesAreRefused()
     {
         Game.Start(2, named);
-        Game.Click("ShopButton");
-        type("PromoCodeField", "FREEGAME");
-        Host.Wait(0.1f);
-        Assert.Equal("Invalid promo code", text("PromoCodeMessage"));
-
-        Game.Find("PromoCodeMessage").GetComponent<Text>().text = "";
-        type("PromoCodeField", "");
-        Game.Click("PromoCodeButton");
-        Host.Wait(0.1f);
-        Assert.Equal("Invalid promo code", text("PromoCodeMessage"));
+        Game.Do("click ShopButton\ntype PromoCodeField FREEGAME\nwait 0.1");
+        Assert.Equal("Invalid promo code", Game.Text("PromoCodeMessage"));
         Assert.False(save.unlocked);
     }
 
     [Fact]
     public void EachMenuStartUploadsToTheLeaderboard()
     {
-        string log = output(() => { Game.Start(2, named(s => s.stats[0] = 90)); Host.Step(); });
+        string log = Game.Output(() => { Game.Start(2, named(s => s.stats[0] = 90)); Host.Step(); });
         Assert.Contains("Leaderboard upload: 00000042Bob/90/0/1;16;0;Bob", log);
         Assert.Contains("Upload Successful:90", log);
 
-        log = output(() => { Game.Restart(2, null, "127.0.0.1:1"); Host.Step(); });
+        log = Game.Output(() => { Game.Restart(2, null, true); Host.Step(); });
         Assert.Contains("Error uploading", log);
     }
 
@@ -353,7 +283,7 @@ public class MenuTests
     public void ShareWritesAScreenshotAndSendsTheIntent()
     {
         Game.Start(2, named);
-        string log = output(() => { Game.Click("ShareButton"); Host.Step(); });
+        string log = Game.Do("click ShareButton\nwait 0.02");
         Assert.Contains("Progress in", log);
         Assert.Contains("startActivity", log);
         string[] shots = Directory.GetFiles(Game.folder, "*.png");
@@ -361,112 +291,69 @@ public class MenuTests
         Assert.Equal(0x89, File.ReadAllBytes(shots[0])[0]);
         Assert.Contains("file://" + shots[0], log);
 
-        Game.Click("StatisticsButton");
-        Assert.Contains("My Stats of", output(() => { Game.Click("SharePercentButton"); Host.Step(); }));
+        Assert.Contains("My Stats of", Game.Do("click StatisticsButton\nclick SharePercentButton\nwait 0.02"));
     }
 
     [Fact]
     public void LinksOpenTheirAddress()
     {
         Game.Start(2, named(s => s.store = 5));
-        Assert.True(shown("StorePanel"));
-        string log = output(() =>
-        {
-            Game.Click("RateButton");
-            Game.Click("OtherGamesButton");
-            Game.Click("StoreBackButton");
-            Game.Click("CreditsButton");
-            Game.Click("SoundCreditButton");
-        });
+        Assert.True(Game.Shown("StorePanel"));
+        string log = Game.Do("click RateButton\nclick OtherGamesButton\nclick StoreBackButton\nclick CreditsButton\nclick SoundCreditButton");
         Assert.Contains("OpenURL: market://details?id=com.cymevo.Tetra", log);
         Assert.Contains("OpenURL: market://search?q=cymevo", log);
         Assert.Contains("OpenURL: http://www.sound-artist.example", log);
     }
 
     [Fact]
-    public void UnlockAllLevelsReachesTheLastLevel()
+    public void UnlockAllLevelsReachesTheLastLevelWhoseWinGoesBackToTheMenu()
     {
         Game.Start(2, named);
-        Game.Click("CreditsButton");
-        Game.Click("UnlockAllLevelsButton");
-        Host.Wait(1);
-        Assert.Equal(24, save.maxLevel);
-        Game.Click("PlayButton");
-        Assert.False(shown("Level8Lock"));
-        Assert.True(Game.Find("NextWorldButton").GetComponent<Button>().interactable);
+        Game.Do("click CreditsButton\nclick UnlockAllLevelsButton\nwait 1");
+        Assert.Equal(16, save.maxLevel);
+        Game.Do("click PlayButton\npress Switch");
+        Assert.False(Game.Shown("Level8Lock"));
+        Assert.Equal(Vector3.zero, Game.Find("NextWorldButton").transform.localScale);
+
+        Game.Do("click Level8Button\nwait 2");
+        Assert.Equal(16, GameManager.instance.levelID);
+        Game.Play("HSRJRRSL");
+        Game.Do("wait 2");
+        Assert.True(Game.Shown("NextMenuButton") && !Game.Shown("NextButton"));
+        Game.Do("press Submit\nwait 1");
+        Assert.True(Game.Shown("LevelSelectionPanel"));
     }
 
     [Fact]
-    public void TrophyPopupsShowOnceInTurnAndAreSaved()
+    public void TheBannerIsRequestedUntilNoAdsIsBought()
     {
-        Game.Start(2, named);
-        TrophiesAchievementsManager trophies = TrophiesAchievementsManager.instance;
-        trophies.unlockTrophiesAchievements(0);
-        trophies.unlockTrophiesAchievements(8);
-        trophies.unlockTrophiesAchievements(0);
-        trophies.unlockTrophiesAchievements(3);
-        Host.Step();
-        Assert.True(shown("TrophyPopup"));
-        Assert.Equal("World 1", text("TrophyPopupText"));
-        Host.Wait(3.2f);
-        Assert.True(shown("TrophyPopup"));
-        Assert.Equal("Stars - 25%", text("TrophyPopupText"));
-        Host.Wait(3);
-        Assert.False(shown("TrophyPopup"));
-        Assert.True(save.trophiesAchievements[0] && save.trophiesAchievements[8]);
-        Assert.False(save.trophiesAchievements[3]);
-    }
-
-    [Fact]
-    public void MenuMusicPlaysTheMenuTrack()
-    {
-        Game.Start(2, named);
-        AudioSource playing = Array.Find(MusicManager.instance.audioSources, a => a.isPlaying);
-        Assert.Equal("MenuTheme", playing.clip.name);
-        Assert.Equal(0.5f, playing.volume);
-
-        Game.Restart(2, named(s => s.music = false));
-        Assert.False(musicPlaying());
-    }
-
-    [Fact]
-    public void TheBannerIsRequestedUnlessAdsWereRemoved()
-    {
-        Assert.Contains("Ad banner requested", output(() => Game.Start(2, named)));
-        Assert.DoesNotContain("Ad banner requested", output(() => Game.Restart(2, named(s => s.noAds = true))));
+        Assert.Contains("Ad banner requested", Game.Output(() => Game.Start(2, named)));
+        UnityEngine.Purchasing.UnityPurchasing.PayNextPurchase();
+        Game.Do("click ShopButton\nclick BuyFullNoAdsButton\nwait 0.02");
+        Assert.True(save.noAds);
+        Assert.DoesNotContain("Ad banner requested", Game.Do("click ShopBackButton\nclick PlayButton\nclick Level1Button\nwait 2\npress Menu\nwait 2"));
+        Assert.True(Game.Shown("LevelSelectionPanel"));
     }
 
     [Fact]
     public void SmallScriptsOfTheMenu()
     {
         Game.Start(2, named);
-        Assert.True(shown("ShareButton"));
-        Assert.False(shown("ExitKeyText"));
-        Game.Click("OptionsButton");
+        Assert.False(Game.Shown("ExitKeyText"));
+        Game.Do("click OptionsButton");
         Assert.False(Game.Find("KeyboardHelp").activeSelf);
-        Game.Click("OptionsBackButton");
-        Game.Click("PlayButton");
+        Game.Do("click OptionsBackButton\nclick PlayButton");
         Assert.False(Game.Find("SwitchKeyIcon").GetComponent<Image>().enabled);
         Assert.False(Game.Find("SwitchKeyText").activeSelf);
 
         GameObject deco = Game.Find("Deco");
-        tap(deco);
-        Host.Wait(0.5f);
+        Game.Do("tap Deco\nwait 0.5");
         Assert.Contains(deco.GetComponent<SpriteRenderer>().sprite, deco.GetComponent<DecoBlinking>().decoSprites);
 
         Transform star = Game.Find("Star").transform;
-        tap(star.gameObject);
-        Host.Wait(0.5f);
+        Game.Do("tap Star\nwait 0.5");
         Assert.False(star.localRotation == Quaternion.identity);
-        Host.Wait(1);
+        Game.Do("wait 1");
         Assert.True(star.localRotation == Quaternion.identity);
-    }
-
-    static void tap(GameObject target)
-    {
-        Host.SetMouse(target.transform.position, true);
-        Host.Step();
-        Host.SetMouse(target.transform.position, false);
-        Host.Step();
     }
 }

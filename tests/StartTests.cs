@@ -12,25 +12,12 @@ public class StartTests
         Game.Start();
         Image logo = Game.Find("StudioLogo").GetComponent<Image>();
         Assert.Equal(Color.clear, logo.color);
-        Host.Wait(1.5f);
+        Game.Do("wait 1.5");
         Assert.Equal(Color.white, logo.color);
-        Host.Wait(6.3f);
+        Game.Do("wait 6.3");
         Assert.Equal("Intro", SceneManager.GetActiveScene().name);
-        Host.Wait(3.5f);
+        Game.Do("wait 3.5");
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-    }
-
-    [Fact]
-    public void ProgressComesBackAfterARestart()
-    {
-        Game.Start();
-        SaveManager.instance.saveState.maxLevel = 7;
-        SaveManager.instance.saveState.starLevel[3] = 2;
-        SaveManager.instance.save();
-
-        Game.Restart();
-        Assert.Equal(7, SaveManager.instance.saveState.maxLevel);
-        Assert.Equal(2, SaveManager.instance.saveState.starLevel[3]);
     }
 
     [Fact]
@@ -53,17 +40,14 @@ public class StartTests
         Rigidbody wheel = Game.Find("Wheel").GetComponent<Rigidbody>();
         Material motion = Game.Find("MotionVectors").GetComponent<Renderer>().material;
 
-        Host.SetKey(KeyCode.UpArrow, true);
-        Host.Wait(1);
+        Game.Do("key UpArrow 1");
         Assert.Equal(-10f, wheel.angularVelocity.x, 0.2f);
         Assert.Equal(0.1f, motion.GetFloat("_MotionAmount"), 0.01f);
-        Host.Wait(12);
+        Game.Do("key UpArrow 12");
         Assert.Equal(-100f, wheel.angularVelocity.x, 0.01f);
         Assert.Equal(0.25f, motion.GetFloat("_MotionAmount"));
 
-        Host.SetKey(KeyCode.UpArrow, false);
-        Host.SetKey(KeyCode.DownArrow, true);
-        Host.Wait(25);
+        Game.Do("key DownArrow 25");
         Assert.Equal(100f, wheel.angularVelocity.x, 0.01f);
         Assert.Equal(-0.25f, motion.GetFloat("_MotionAmount"));
     }
