@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
@@ -214,7 +213,7 @@ public static class Program
                     animations.Add(animation.name + " " + animation.playing);
             foreach (AudioSource source in root.GetComponentsInChildren<AudioSource>())
                 if (source.isPlaying && source.clip != null)
-                    sounds.Add(source.clip.name + " " + source.volume.ToString("0.##", CultureInfo.InvariantCulture));
+                    sounds.Add(FormattableString.Invariant($"{source.clip.name} {source.volume:0.##}"));
         }
         if (images.Count > 0)
             Console.WriteLine("images: " + string.Join(", ", images));
@@ -223,7 +222,7 @@ public static class Program
         if (Camera.main != null)
         {
             Vector3 p = Camera.main.transform.position;
-            Console.WriteLine("camera " + string.Join(",", new[] { p.x, p.y, p.z }.Select(v => v.ToString("0.##", CultureInfo.InvariantCulture))));
+            Console.WriteLine(FormattableString.Invariant($"camera {p.x:0.##},{p.y:0.##},{p.z:0.##}"));
         }
         if (sounds.Count > 0)
             Console.WriteLine("sound: " + string.Join(", ", sounds));

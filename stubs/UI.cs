@@ -101,8 +101,7 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        Sprite overrideSpriteField;
-        public Sprite overrideSprite { set { overrideSpriteField = value; } }
+        public Sprite overrideSprite;
         float fill = 1f;
         public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
     }
@@ -136,7 +135,7 @@ namespace UnityEngine.UI
         public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
         ToggleGroup inGroup;
-        public ToggleGroup group { get { return inGroup; } set { inGroup = value; value.toggles.Add(this); } }
+        public ToggleGroup group { set { inGroup = value; value.toggles.Add(this); } }
         bool on = true;
         public bool isOn
         {
@@ -144,8 +143,8 @@ namespace UnityEngine.UI
             set
             {
                 if (on == value) return;
-                // In a group that can't be switched off, the one toggle on stays on.
-                if (!value && inGroup != null && !inGroup.allowSwitchOff && !inGroup.toggles.Exists(t => t != this && t.on)) return;
+                // In a group (none here allows switching off), the one toggle on stays on.
+                if (!value && inGroup != null && !inGroup.toggles.Exists(t => t != this && t.on)) return;
                 on = value;
                 // Turning on turns the others of its group off, their handlers first.
                 if (value && inGroup != null)
@@ -158,8 +157,7 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        public bool allowSwitchOff;
-        internal readonly System.Collections.Generic.List<Toggle> toggles = new System.Collections.Generic.List<Toggle>();
+        internal readonly List<Toggle> toggles = new List<Toggle>();
     }
 
     public class Slider : Selectable
