@@ -544,10 +544,12 @@ public class PlayerManager : MonoBehaviour
             dTime += Time.deltaTime;
         }
 
-        // Not guarded against a destroyed piece. The loop above stops early when the piece is
-        // null, but this line still touches it.
-        tetramino.transform.localScale = scaleTarget;
-        tetramino.GetComponentInChildren<TetranimoManager>().resetColliding(playerColor, true, true);
+        // The piece may have been destroyed during the animation.
+        if (tetramino != null)
+        {
+            tetramino.transform.localScale = scaleTarget;
+            tetramino.GetComponentInChildren<TetranimoManager>().resetColliding(playerColor, true, true);
+        }
 
         inInversion = false;
     }
@@ -600,8 +602,11 @@ public class PlayerManager : MonoBehaviour
             dTime += Time.deltaTime;
         }
 
-        tetramino.transform.rotation = Quaternion.Euler(rotationTarget);
-        tetramino.GetComponentInChildren<TetranimoManager>().resetColliding(playerColor, true, true);
+        if (tetramino != null)
+        {
+            tetramino.transform.rotation = Quaternion.Euler(rotationTarget);
+            tetramino.GetComponentInChildren<TetranimoManager>().resetColliding(playerColor, true, true);
+        }
 
         inRotation = false;
     }
@@ -859,6 +864,7 @@ public class PlayerManager : MonoBehaviour
         // checks.
         StartCoroutine(ItetraminoIncreaseOrReduce(tetramino, false));
         isTetraminos = false;
+        rotation = 0;
         tetramino.GetComponentInChildren<TetranimoManager>().removeInLevel();
         LevelGenerator.instance.changeValue(x, y, 1);
         Destroy(tetramino);
@@ -956,23 +962,26 @@ public class PlayerManager : MonoBehaviour
         {
             // When a moving character wakes this one, it is pushed toward the mover's previous
             // column. Only the sign of dir matters to move(). If it is blocked, it tries a jump,
-            // then the opposite side, then a jump that way.
+            // then the opposite side, then a jump that way. Up is y - gravity, as in moveCoroutine.
             int dir = xTarget - x;
+            int gravity = isGravityInversed ? -1 : 1;
             
             if (!(LevelGenerator.instance.isCollision(x + dir, y, false)))
             {
                 move(dir);
             }
-            else if(!(LevelGenerator.instance.isCollision(x + dir, y-1, true) || LevelGenerator.instance.isCollision(x, y-1, true)))
+            else if(!(LevelGenerator.instance.isCollision(x + dir, y-gravity, true) || LevelGenerator.instance.isCollision(x, y-gravity, true)))
             {
+                lastDir = dir;
                 jump();
             }
             else if(!(LevelGenerator.instance.isCollision(x - dir, y, false)))
             {
                 move(-dir);
             }
-            else if (!(LevelGenerator.instance.isCollision(x - dir, y - 1, true) || LevelGenerator.instance.isCollision(x, y - 1, true)))
+            else if (!(LevelGenerator.instance.isCollision(x - dir, y - gravity, true) || LevelGenerator.instance.isCollision(x, y - gravity, true)))
             {
+                lastDir = -dir;
                 jump();
             }
         }
