@@ -124,7 +124,7 @@ public class CameraManager : MonoBehaviour {
 		// +rotationLimitZ. Lerp clamps beyond both ends.
 		float x = (virtualPosition.x/LevelGenerator.instance.length);
 		float y = 360 + Mathf.Lerp(-rotationLimitZ,rotationLimitZ,x);
-		transform.rotation = Quaternion.Euler(rotationX,y,transform.localRotation.z);
+		transform.rotation = Quaternion.Euler(rotationX,y,transform.localRotation.eulerAngles.z);
 
 
 	
@@ -172,12 +172,11 @@ public class CameraManager : MonoBehaviour {
 		float size = Camera.main.fieldOfView;
 		float dTime = 0;
 		while (dTime < timeOfMovment) {
-			// percent runs from 0 to 2. p is 0.25 at 0.5 and 0.5 at 1; just past 1 it is near 1,
-			// then it falls to 0 near 2.
+			// percent runs from 0 to 2. p rises to 1 at 1, then falls back to 0 near 2.
 			float percent = dTime / timeOfMovment * 2; //need to multiply by 2 cause doesnt go to 1
 			float p;
 			if(percent <= 1f){
-				p = percent/2f;
+				p = percent;
 			}else{
 				p = 2f - percent;
 			}

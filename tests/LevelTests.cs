@@ -63,6 +63,20 @@ public class LevelTests
         Assert.Equal(new Vector3(4.5f, -5.5f, 0), P(0).transform.position);
         Game.Play("R");
         Assert.True(GameManager.instance.win);
+
+        // A jump zooms the camera out and back in without a jump in between.
+        Level(1);
+        Game.Play("HRR");
+        Game.Do("press Jump");
+        float last = Camera.main.fieldOfView, widest = last;
+        for (int i = 0; i < 20; i++)
+        {
+            Game.Do("wait 0.01");
+            Assert.True(Math.Abs(Camera.main.fieldOfView - last) < 2);
+            last = Camera.main.fieldOfView;
+            widest = Math.Max(widest, last);
+        }
+        Assert.True(widest > 73);
     }
 
     [Fact]
@@ -127,8 +141,12 @@ public class LevelTests
         Assert.False(LevelGenerator.instance.isCollision(4, 3, false));
 
         // From level 8 on every level rotates, from 9 on every level mirrors, as the scene's buttons do.
+        // A piece bombed while still turning and flipping leaves both moves working for the next one.
         Level(12);
-        Game.Play("HT<M");
+        Game.Play("HSRTVRRRRRRLT");
+        Game.Do("press RotationLeft\npress Mirror\npress ValidTransformation\npress CancelTetra\npress Switch\npress ValidTransformation\nwait 1");
+        Assert.False(P(0).isTetraminos);
+        Game.Play("T<M");
         Assert.Equal(90, Mathf.Round(P(0).tetramino.transform.eulerAngles.z));
         Assert.Equal(-1, P(0).tetramino.transform.localScale.y);
     }
