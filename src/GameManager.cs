@@ -82,6 +82,7 @@ public class GameManager : MonoBehaviour
 
     private const string AD_UNIT_ID = "YOUR_AD_UNIT_ID";
     private const string INTERSTITIAL_ID = "";
+    BannerView bannerView;
     GameObject playerIndPart;
 
     PlayerManager player;
@@ -162,10 +163,17 @@ public class GameManager : MonoBehaviour
 
         if (!SaveManager.instance.saveState.noAds)
         {
-            BannerView bannerView = new BannerView(AD_UNIT_ID, AdSize.SmartBanner, AdPosition.Bottom);
+            bannerView = new BannerView(AD_UNIT_ID, AdSize.SmartBanner, AdPosition.Bottom);
             AdRequest request = new AdRequest.Builder().Build();
             bannerView.LoadAd(request);
         }
+    }
+
+    // The next scene requests its own banner.
+    void OnDestroy()
+    {
+        if (bannerView != null)
+            bannerView.Destroy();
     }
 
     public void resetlevel()
@@ -212,6 +220,10 @@ public class GameManager : MonoBehaviour
         if (player.uniqueTypeID == exitManager.instance.uniqueID || exitManager.instance.uniqueID == 0)
         {
             exitManager.instance.startPortal();
+        }
+        else
+        {
+            exitManager.instance.stopPortal();
         }
     }
 

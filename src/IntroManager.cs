@@ -10,6 +10,7 @@ public class IntroManager : MonoBehaviour {
 
 	private const string AD_UNIT_ID = "ca-app-pub-0000000000000000/0000000000";
 	private const string INTERSTITIAL_ID = "";
+	BannerView bannerView;
 
 	public float launchTime = 3;
 
@@ -26,7 +27,7 @@ public class IntroManager : MonoBehaviour {
 
 		if (!SaveManager.instance.saveState.noAds)
 		{
-			BannerView bannerView = new BannerView(AD_UNIT_ID, AdSize.SmartBanner, AdPosition.Bottom);
+			bannerView = new BannerView(AD_UNIT_ID, AdSize.SmartBanner, AdPosition.Bottom);
 
 			AdRequest request = new AdRequest.Builder().Build();
 
@@ -36,6 +37,12 @@ public class IntroManager : MonoBehaviour {
 		StartCoroutine ("lightChange");
 
 		StartCoroutine (movePortal (portal.GetComponentInChildren<SkinnedMeshRenderer> ().material));
+	}
+
+	// The next scene requests its own banner.
+	void OnDestroy () {
+		if (bannerView != null)
+			bannerView.Destroy ();
 	}
 
 	public Light lightDir;

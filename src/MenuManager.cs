@@ -57,6 +57,7 @@ public class MenuManager : MonoBehaviour {
 
     private const string AD_UNIT_ID = "ca-app-pub-0000000000000000/0000000000";
     private const string INTERSTITIAL_ID = "";
+    BannerView bannerView;
     
     public Button nextWorldButton;
 
@@ -92,7 +93,7 @@ public class MenuManager : MonoBehaviour {
         // later run of Start.
         if (! SaveManager.instance.saveState.noAds)
         {
-            BannerView bannerView = new BannerView(AD_UNIT_ID, GoogleMobileAds.Api.AdSize.SmartBanner, AdPosition.Bottom);
+            bannerView = new BannerView(AD_UNIT_ID, GoogleMobileAds.Api.AdSize.SmartBanner, AdPosition.Bottom);
             AdRequest request = new AdRequest.Builder().Build();
             bannerView.LoadAd(request);
         }
@@ -246,6 +247,13 @@ public class MenuManager : MonoBehaviour {
                 SaveManager.instance.saveState.fromLevel = 0;
             }
         }
+    }
+
+    // The next scene requests its own banner.
+    void OnDestroy()
+    {
+        if (bannerView != null)
+            bannerView.Destroy();
     }
 
     public void displayEnterNameUI()
@@ -407,7 +415,6 @@ public class MenuManager : MonoBehaviour {
     public void musicSliderChange(float m)
     {
         SaveManager.instance.saveState.musicVol = m;
-        SaveManager.instance.save();
 
         // A volume of zero is treated as music off.
         if (m > 0.0f)
@@ -420,6 +427,7 @@ public class MenuManager : MonoBehaviour {
             SaveManager.instance.saveState.music = false;
             MusicManager.instance.stopMusic();
         }
+        SaveManager.instance.save();
     }
 
     public void soundToggleChange(bool s)

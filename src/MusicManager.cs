@@ -103,11 +103,11 @@ public class MusicManager : MonoBehaviour {
             while (dTime < fadingTime)
             {
                 // Square-root curves keep combined loudness steadier than a linear fade; at a
-                // quarter of the time the new source is at half volume.
+                // quarter of the time the new source is at half volume, the old one at 0.87.
                 float percent = dTime / fadingTime;
                 
                 audioSources[1 - currentAudioSource].volume = SaveManager.instance.saveState.musicVol * Mathf.Sqrt(percent);
-                audioSources[currentAudioSource].volume = SaveManager.instance.saveState.musicVol - SaveManager.instance.saveState.musicVol * Mathf.Sqrt(percent);
+                audioSources[currentAudioSource].volume = SaveManager.instance.saveState.musicVol * Mathf.Sqrt(1 - percent);
 
                 yield return null;
 

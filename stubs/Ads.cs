@@ -1,4 +1,5 @@
-// Stands in for the Google Mobile Ads plugin (GoogleMobileAds.Api): a banner request is printed.
+// Stands in for the Google Mobile Ads plugin (GoogleMobileAds.Api): a banner request and its
+// destruction are printed.
 namespace GoogleMobileAds.Api
 {
     public enum AdPosition { Bottom }
@@ -20,5 +21,6 @@ namespace GoogleMobileAds.Api
     {
         public BannerView(string adUnitId, AdSize adSize, AdPosition position) { }
         public void LoadAd(AdRequest request) { System.Console.WriteLine("Ad banner requested"); }
+        public void Destroy() { System.Console.WriteLine("Ad banner destroyed"); }
     }
 }

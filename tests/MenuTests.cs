@@ -328,6 +328,9 @@ public class MenuTests
     public void TheBannerIsRequestedUntilNoAdsIsBought()
     {
         Assert.Contains("Ad banner requested", Game.Output(() => Game.Start(2, named)));
+        // Each scene's banner goes with it: the menu's into a level, the level's back to the menu.
+        string log = Game.Do("click PlayButton\nclick Level1Button\nwait 2\npress Menu\nwait 2\nclick LevelSelectionBackButton");
+        Assert.Equal(2, log.Split("Ad banner destroyed\nAd banner requested").Length - 1);
         UnityEngine.Purchasing.UnityPurchasing.PayNextPurchase();
         Game.Do("click ShopButton\nclick BuyFullNoAdsButton\nwait 0.02");
         Assert.True(save.noAds);
