@@ -4,7 +4,8 @@ public class DeleteIfNotStandAlone : MonoBehaviour
 {
     void Start()
     {
-        // Runs on every platform; deactivating also hides all child objects.
-        this.gameObject.SetActive(false);
+        // Deactivating also hides all child objects.
+        if (Application.platform != RuntimePlatform.WindowsPlayer && Application.platform != RuntimePlatform.OSXPlayer && Application.platform != RuntimePlatform.LinuxPlayer)
+            this.gameObject.SetActive(false);
     }
 }

@@ -5,6 +5,7 @@ public class DeleteTextIfAndroid : MonoBehaviour
     void Start()
     {
         // Start runs once, so re-enabling the object later leaves it shown.
-        this.gameObject.SetActive(false);
+        if (Application.platform == RuntimePlatform.Android)
+            this.gameObject.SetActive(false);
     }
 }

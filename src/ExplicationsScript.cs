@@ -45,7 +45,8 @@ public class ExplicationsScript : MonoBehaviour {
 				}
 			}
 			yield return new WaitForSeconds(waitTime);
-			explication.color = clearCol;
+			if(explication)
+				explication.color = clearCol;
 		} while(doAnim);
 	
 	}

@@ -126,7 +126,7 @@ public class IntroPlayers : MonoBehaviour {
 		endPosition = portal.position;
 
 		dTime = 0;
-		t = Random.Range (2, 3);
+		t = Random.Range (2f, 3f);
 		float rotation = Random.Range(360f, 720f);
 	
 		dTime += Time.deltaTime;

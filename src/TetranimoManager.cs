@@ -20,7 +20,7 @@ public class TetranimoManager : MonoBehaviour
     void Awake ()
     {
         isPlaced = false;
-        col.a = 128;
+        col.a = 128 / 255f;
         col.r = 0;
         col.g = 0;
         col.b = 0;

@@ -44,9 +44,9 @@ public class UpDlScoresManager : MonoBehaviour
 		IEnumerator RefreshHighscores (string publicCode)
 		{
 				StopCoroutine ("DownloadHighscores");
-				StartCoroutine (DownloadHighscores (publicCode));
+				StartCoroutine ("DownloadHighscores", publicCode);
 				StopCoroutine ("DownloadPlayerHighscore");
-				StartCoroutine (DownloadPlayerHighscore (publicCode));
+				StartCoroutine ("DownloadPlayerHighscore", publicCode);
 				yield return null;
 		}
 		//Download all Scores

@@ -100,7 +100,7 @@ namespace UnityEngine
         public bool isDone { get; internal set; }
     }
 
-    public enum RuntimePlatform { OSXPlayer, IPhonePlayer, Android }
+    public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer, IPhonePlayer, Android }
     public enum SystemLanguage { English, French }
 
     public static class Application
