@@ -64,7 +64,7 @@ public class LevelTests
         Game.Play("R");
         Assert.True(GameManager.instance.win);
 
-        // A jump zooms the camera out and back in without a jump in between.
+        // A jump zooms the camera out and back in with no sudden step.
         Level(1);
         Game.Play("HRR");
         Game.Do("press Jump");
