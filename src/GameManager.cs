@@ -105,7 +105,7 @@ public class GameManager : MonoBehaviour
 
         QualitySettings.vSyncCount = 0;
         Application.targetFrameRate = -1;
-        Screen.sleepTimeout = -1;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         levelID = SaveManager.instance.saveState.loadedLevel;
 
@@ -522,9 +522,9 @@ public class GameManager : MonoBehaviour
             if (Input.GetButtonDown("Menu") || Input.GetButtonDown("Submit"))
             {
                 // Win has already incremented levelID, so levelID - 1 is the level just cleared.
-                // The menu is shown instead of the next level when that value is a multiple of 8
-                // and maxLevel - 1 <= levelID - 1.
-                if (((levelID - 1) % 8 == 0 && SaveManager.instance.saveState.maxLevel - 1 <= levelID - 1) || Input.GetButtonDown("Menu"))
+                // The menu is shown instead of the next level when that value is a multiple of
+                // levelByWorld and maxLevel - 1 <= levelID - 1.
+                if (((levelID - 1) % levelByWorld == 0 && SaveManager.instance.saveState.maxLevel - 1 <= levelID - 1) || Input.GetButtonDown("Menu"))
                 {
                     levelSelection();
                 }
@@ -967,7 +967,7 @@ public class GameManager : MonoBehaviour
         else
         {
             // Here levelID is already the next level: the same test as the menu test in Update.
-            if (((levelID - 1) % 8 == 0 && SaveManager.instance.saveState.maxLevel - 1 <= levelID - 1))
+            if (((levelID - 1) % levelByWorld == 0 && SaveManager.instance.saveState.maxLevel - 1 <= levelID - 1))
             {
                 menuButton.SetActive(false);
                 nextMenuButton.SetActive(true);

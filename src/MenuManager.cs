@@ -215,7 +215,7 @@ public class MenuManager : MonoBehaviour {
                     demoLogo.SetActive(true);
 
                     LevelNb = SaveManager.instance.demoLevelNb;
-                    WorldNb = 3;
+                    WorldNb = SaveManager.instance.demoWorldNb;
                 }
 
                 if(! SaveManager.instance.saveState.unlocked)
