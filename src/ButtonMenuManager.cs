@@ -73,12 +73,12 @@ public class ButtonMenuManager : MonoBehaviour {
 	}
 
 
-	IEnumerator Istars(int level,int t){
+	IEnumerator Istars(int level,int world){
 		int l = levelNb - 1;
 		// Stagger: slot 5 waits 0.16 s, so buttons fill in order.
 		yield return new WaitForSeconds(0.04f * l);
 		// Stop if the world changed during the wait, so stale stars are not shown.
-		if(t != SaveManager.instance.saveState.currentWorld)yield break;
+		if(world != SaveManager.instance.saveState.currentWorld)yield break;
 		for (int i = 0; i < starsOK.Length; i++) {
 
 			if(i < SaveManager.instance.saveState.starLevel[level]){

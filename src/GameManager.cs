@@ -767,16 +767,16 @@ public class GameManager : MonoBehaviour
         }
         float dTime = 0;
         float animationTime = 0.5f;
-        Vector3 ip3 = player.localPosition;
+        Vector3 startPosition = player.localPosition;
 
         while (dTime < animationTime)
         {
             float percent = dTime / animationTime;
 
-            Vector3 v3 = Vector3.Lerp(ip3, exitT.localPosition, Mathf.Sqrt(percent));
-            v3.z = -curveForExit.Evaluate(percent);
+            Vector3 position = Vector3.Lerp(startPosition, exitT.localPosition, Mathf.Sqrt(percent));
+            position.z = -curveForExit.Evaluate(percent);
 
-            player.localPosition = v3;
+            player.localPosition = position;
             yield return null;
             dTime += Time.deltaTime;
         }
@@ -784,17 +784,17 @@ public class GameManager : MonoBehaviour
 
         dTime = 0;
         animationTime = 0.3f;
-        Vector3 iv3 = player.localScale;
+        Vector3 startScale = player.localScale;
         while (dTime < animationTime)
         {
             float percent = dTime / animationTime;
             percent *= percent;
 
             // Since percent was squared, the sqrt gives back plain linear time for the shrink.
-            Vector3 v3 = Vector3.Lerp(iv3, Vector3.zero, Mathf.Sqrt(percent));
+            Vector3 scale = Vector3.Lerp(startScale, Vector3.zero, Mathf.Sqrt(percent));
 
             player.localPosition = exitT.localPosition;
-            player.localScale = v3;
+            player.localScale = scale;
             yield return null;
             dTime += Time.deltaTime;
         }

@@ -1069,14 +1069,14 @@ public class PlayerManager : MonoBehaviour
         }
         else if (col.gameObject.tag == "Trophy")
         {
-            GameObject star = Instantiate(smallTrophyParticle, col.gameObject.transform.position, Quaternion.Euler(new Vector3(0f, 90f, 0f)));
+            GameObject trophy = Instantiate(smallTrophyParticle, col.gameObject.transform.position, Quaternion.Euler(new Vector3(0f, 90f, 0f)));
             if (isGravityInversed)
             {
                 col.transform.Rotate(new Vector3(0f, 0f, 180f));
             }
             col.GetComponentInChildren<Animation>().Play("Bonus_Picked");
             col.GetComponentInChildren<Collider2D>().enabled = false;
-            Destroy(star, 1f);
+            Destroy(trophy, 1f);
             Destroy(col.gameObject, 1.5f);
 
             TrophiesAchievementsManager.instance.unlockTrophiesAchievements(12);
