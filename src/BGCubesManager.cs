@@ -30,7 +30,7 @@ public class BGCubesManager : MonoBehaviour {
 			Quaternion tmpRot = Quaternion.Euler(0f,Random.Range(0f,360f),0f);
 
 
-			BGCubes[tmp] = Instantiate(BGCube,tmpPos,tmpRot) as GameObject;
+			BGCubes[tmp] = Instantiate(BGCube,tmpPos,tmpRot);
 			BGCubes[tmp].transform.SetParent(this.transform);
 			BGCubes[tmp].transform.localScale = new Vector3(BGCubes[tmp].transform.localScale.x,height,BGCubes[tmp].transform.localScale.z);
 			tmp++;

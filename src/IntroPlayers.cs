@@ -32,7 +32,7 @@ public class IntroPlayers : MonoBehaviour {
 			Vector3 posRand = new Vector3 ( 0,  .5f  , rand);
 
 
-			players[i] = (GameObject)Instantiate (playersPF [ Random.Range(0,  playersPF.Length )  ] , posRand, Quaternion.identity, transform);
+			players[i] = Instantiate (playersPF [ Random.Range(0,  playersPF.Length )  ] , posRand, Quaternion.identity, transform);
 		}
 
 

@@ -125,14 +125,12 @@ public class MenuManager : MonoBehaviour {
             else
             {
                 controleToggle1.isOn = false;
-                controleToggle2.isOn = true; ;
+                controleToggle2.isOn = true;
             }
 
             statsTextLib.text = string.Empty;
             statsTextVal.text = string.Empty;
 
-            // index is flipped on each pass but never read here.
-            int index = 0;
             for (int i = 0; i < StatsToDisplay.Length; i++)
             {
                 // "?" separates the entries and is turned into newlines once the list is built, so
@@ -160,8 +158,6 @@ public class MenuManager : MonoBehaviour {
                         statsTextVal.text = statsTextVal.text + "0";
                     statsTextVal.text = statsTextVal.text + digit + "?";
                 }
-
-                index = 1 - index;
             }
             statsTextLib.text = statsTextLib.text.Replace("?", "\n");
             statsTextVal.text = statsTextVal.text.Replace("?", "\n");
@@ -178,8 +174,7 @@ public class MenuManager : MonoBehaviour {
             else
             {
                 SaveManager.instance.saveState.store++;
-                
-                index = 0;
+
                 // Only available trophies and achievements get an entry; the child image at index
                 // 1 is hidden once the entry is earned.
                 for (int i = 0; i < TrophiesAchievementsManager.instance.trophiesAchievementsAvailable.Length; i++)
@@ -199,8 +194,6 @@ public class MenuManager : MonoBehaviour {
                         {
                             images[1].gameObject.SetActive(false);
                         }
-
-                        index ++;
                     }
                 }
 
@@ -500,7 +493,7 @@ public class MenuManager : MonoBehaviour {
     {
         setUI(menuUIs[5]);
 
-        creditForBuyingLevelText.text = string.Empty + TranslationContent.instance.getTranslation(63) + SaveManager.instance.saveState.creditForBuyinglevel;
+        creditForBuyingLevelText.text = TranslationContent.instance.getTranslation(63) + SaveManager.instance.saveState.creditForBuyinglevel;
 
         if (SaveManager.instance.saveState.creditForBuyinglevel <= 0)
             buyingLevelButton.interactable = false;
@@ -531,7 +524,7 @@ public class MenuManager : MonoBehaviour {
     {
         setUI(menuUIs[6]);
 
-        creditInMagasinText.text = string.Empty + TranslationContent.instance.getTranslation(63) + SaveManager.instance.saveState.creditForBuyinglevel;
+        creditInMagasinText.text = TranslationContent.instance.getTranslation(63) + SaveManager.instance.saveState.creditForBuyinglevel;
 
         if (! SaveManager.instance.saveState.noAds)
             noAdsButton.interactable = true;

@@ -782,7 +782,7 @@ public class PlayerManager : MonoBehaviour
 
             if (Increase)
             {
-                tetramino.transform.localScale = Vector3.one * percent; ;
+                tetramino.transform.localScale = Vector3.one * percent;
             }
             else
             {

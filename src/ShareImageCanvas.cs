@@ -19,7 +19,7 @@ public class ShareImageCanvas : MonoBehaviour
 
     public void SharePercent()
     {
-        message = string.Empty + TranslationContent.instance.getTranslation(79) + string.Empty + SaveManager.instance.saveState.totalPercent + " % : https://play.google.com/store/apps/details?id=com.cymevo.Tetra";
+        message = TranslationContent.instance.getTranslation(79) + SaveManager.instance.saveState.totalPercent + " % : https://play.google.com/store/apps/details?id=com.cymevo.Tetra";
         Debug.Log(message);
         if (buttonShare)
         {
@@ -33,7 +33,7 @@ public class ShareImageCanvas : MonoBehaviour
 
     public void Share()
     {
-        message = string.Empty + TranslationContent.instance.getTranslation(80) + "  : https://play.google.com/store/apps/details?id=com.cymevo.Tetra";
+        message = TranslationContent.instance.getTranslation(80) + "  : https://play.google.com/store/apps/details?id=com.cymevo.Tetra";
         Debug.Log(message);
         if (buttonShare)
         {
@@ -82,7 +82,7 @@ public class ShareImageCanvas : MonoBehaviour
 
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
             intentObject.Call<AndroidJavaObject>("setType", "text/plain");
-            intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), "" + message);
+            intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), message);
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), "SUBJECT");
             intentObject.Call<AndroidJavaObject>("setType", "image/png");
 

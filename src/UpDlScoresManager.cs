@@ -138,8 +138,7 @@ public class UpDlScoresManager : MonoBehaviour
 				// Keeps two decimals of the percentage, e.g. 150 stars of 64*4=256 gives 0.5859,
 				// then 5859, then 58.59.
 				percentAllStar /= MenuManager.instance.LevelNb * 4;
-				int a = (int)(percentAllStar * 10000);
-				percentAllStar = a;
+				percentAllStar = (int)(percentAllStar * 10000);
 				percentAllStar /= 100;
 				// The name is sent as "maxLevel;LevelNb;percent;name", so any reader of the board
 				// must split on ';'. A ';' inside the player's name would add extra fields.
