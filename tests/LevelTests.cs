@@ -4,8 +4,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// The Main scene (jobs 15-28 on the level side, 30 for its small scripts, issue 8's win screen and
-// last hint): the program started on a level of a prepared save and played with the input a player gives.
+// The Main scene: the program started on a level of a prepared save and played with the input a
+// player gives.
 public class LevelTests
 {
     static void Level(int id, Action<SaveState> edit = null)

@@ -5,8 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// The Menu scene (jobs 2-14, the menu side of 28-29, and its small scripts of 30), started from a
-// prepared save and driven through its controls.
+// The Menu scene, started from a prepared save and driven through its controls.
 public class MenuTests
 {
     static void named(SaveState s)
